@@ -272,10 +272,11 @@ public class LevelManager : MonoBehaviour {
         // Once dead, further hits neither change health nor start LevelFailed again.
         if (GetComponent<GameManager>().IsAlive)
         {
-            // Starting from 1, five hits of 0.2 bring the value to about zero.
+            // Starting from 1, five hits of 0.2 leave a rounding remainder just above zero,
+            // so less than half a hit left counts as none.
             playerHealthValue -= 0.2f;
             PlayerHealthBar.fillAmount = playerHealthValue;
-            if (playerHealthValue <= 0)
+            if (playerHealthValue < 0.1f)
             {
                 GetComponent<GameManager>().IsAlive = false;
                 StartCoroutine(LevelFailed());

@@ -66,7 +66,7 @@ public class NormalPeopleBehavior : MonoBehaviour {
 
     private void OnTriggerEnter(Collider col)
     {
-        if (col.tag == "Hand" || col.tag == "Weapon")
+        if (IsAlive && (col.tag == "Hand" || col.tag == "Weapon"))
         {
             OnHurt();
         }

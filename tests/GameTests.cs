@@ -106,12 +106,12 @@ public class GameTests {
         var scene = Started(2);
         scene.Manager.playerDamage();
         Assert.Equal(0.8f, scene.Manager.CanvasObjects[1].GetComponent<Image>().fillAmount, 3);
-        for (int hits = 1; scene.Game.IsAlive && hits < 10; hits++)
+        for (int hits = 2; hits <= 5; hits++)
         {
             Assert.Null(Clip(scene.Game.Player));
             scene.Manager.playerDamage();
         }
-        Assert.True(scene.Manager.playerHealthValue <= 0);
+        Assert.Equal(0f, scene.Manager.playerHealthValue, 3);
         Assert.Equal("M_Warlock_Death", Clip(scene.Game.Player));
         float health = scene.Manager.playerHealthValue;
         scene.Manager.playerDamage();
