@@ -30,7 +30,7 @@ public class LevelManager : MonoBehaviour {
     public string MissionText;
     public Text TypingText;
    
-    private bool temp;
+    private bool levelSetUp;
 
 
     void Start () { 
@@ -202,27 +202,27 @@ public class LevelManager : MonoBehaviour {
             }
         }
 
-        // The temp flag lets the level setup below run once per scene; later presses only hide the
+        // The levelSetUp flag lets the level setup below run once per scene; later presses only hide the
         // panel.
-        if (CurrentLevel == 2 && temp == false)
+        if (CurrentLevel == 2 && levelSetUp == false)
         {
-            temp = true;
+            levelSetUp = true;
             GetComponent<GameManager>().SwitchButton.SetActive(true);
             StartTheGame();
             GetComponent<GameManager>().PunchButton.SetActive(false);
             BagButton.SetActive(true);
         }
-        if (CurrentLevel == 3 && temp == false)
+        if (CurrentLevel == 3 && levelSetUp == false)
         {
-            temp = true;
+            levelSetUp = true;
             GetComponent<GameManager>().SwitchButton.SetActive(true);
             StartTheGame();
             GetComponent<GameManager>().PunchButton.SetActive(false);
             BagButton.SetActive(true);
         }
-        if (CurrentLevel == 4 && temp == false)
+        if (CurrentLevel == 4 && levelSetUp == false)
         {
-            temp = true;
+            levelSetUp = true;
 
             GetComponent<GameUIManager>().CloseButtonPressed();
             GetComponent<GameManager>().SwitchButton.SetActive(true);
@@ -230,9 +230,9 @@ public class LevelManager : MonoBehaviour {
             GetComponent<GameManager>().PunchButton.SetActive(false);
             BagButton.SetActive(true);
         }
-        if (CurrentLevel == 5 && temp == false)
+        if (CurrentLevel == 5 && levelSetUp == false)
         {
-            temp = true;
+            levelSetUp = true;
             GetComponent<GameManager>().SwitchButton.SetActive(true);
             ArmyQuantity.SetActive(true);  
             // Level 5 counts followers toward 10, while level 6 reuses the same counter for kills
@@ -242,9 +242,9 @@ public class LevelManager : MonoBehaviour {
             GetComponent<GameManager>().PunchButton.SetActive(false);
             BagButton.SetActive(true);
         }
-        if (CurrentLevel == 6 && temp == false)
+        if (CurrentLevel == 6 && levelSetUp == false)
         {
-            temp = true;
+            levelSetUp = true;
             GetComponent<GameManager>().SwitchButton.SetActive(true);
             ArmyQuantity.SetActive(true);               
             ArmyQuantityText.text = EnemiesKilled.ToString() + " / 08"; 
