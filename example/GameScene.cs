@@ -25,7 +25,7 @@ public class GameScene {
         scripts.AddComponent<GameUIManager>().Panel = new GameObject("ShopPanel");
 
         Manager.Level = new GameObject[6];
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Manager.Level.Length; i++)
         {
             Manager.Level[i] = Hidden("Level " + (i + 1));
             Child("SpawnPoint", Manager.Level[i], new Vector3(10 * i, 0, 5));
